@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.Profiling;
+using Services;
+using Pixelplacement;
+
+namespace Services {
+/** A set of error codes for the authentication service.
+ */
+public enum ErrorCode {
+  Ok,
+  InternalError,
+  Unauthorized,
+  BadParameters,
+  FailedConfigFetch,
+  MissingConfigData,
+  SteamNotAvailable,
+  DevAuthFailed,
+  SteamAuthFailed,
+  BNETAuthFailed,
+}
+
+} // namespace Services
