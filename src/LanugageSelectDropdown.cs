@@ -94,6 +94,7 @@ public class LanugageSelectDropdown : MonoBehaviour
 				shownError = true;
 				LocalizationManager.Instance.StopAllCoroutines();
 				LocalizationManager.Instance.SetLanguage(_lastLoadedLanguage, false);
+				Singleton<LoadingScreenManager>.Instance.SetLoadingWinActive(false, GetInstanceID(), false, false, false, 1f);
 				yield break;
 			}
 			else

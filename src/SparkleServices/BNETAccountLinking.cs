@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using BestHTTP;
 using SparkleServices;
+using Services;
 using UnityEngine;
 
 namespace SparkleServices

@@ -1,3 +1,4 @@
+using Services;
 using UnityEngine;
 
 namespace SparkleServices

@@ -1,5 +1,6 @@
 using Facepunch.Steamworks;
 using System.Xml.Serialization;
+using Services;
 using UnityEngine;
 using System;
 

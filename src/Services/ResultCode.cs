@@ -7,7 +7,7 @@ using Pixelplacement;
 namespace Services {
 /** A set of error codes for the authentication service.
  */
-public enum ErrorCode {
+public enum ResultCode {
   Ok,
   InternalError,
   Unauthorized,
@@ -18,6 +18,12 @@ public enum ErrorCode {
   DevAuthFailed,
   SteamAuthFailed,
   BNETAuthFailed,
+  ClientiOSGameCenterUnknownError,
+  ClientiOSGameCenterAuthFailure,
+  ClientiOSGameCenterLoginCancelled,
+  ClientiOSGameCenterPluginInternalError,
+  ClientiOSGameCenterIdentityFailure,
+  ClientiOSGameCenterInvalidIdentityData,
 }
 
 } // namespace Services
