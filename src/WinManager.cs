@@ -21,21 +21,15 @@ public class Popup
 {
 	public bool IsOpen;
 	public string Title, Message, ConfirmText, CancelText;
-	public Sprite Icon, Image;
-	public bool IsError, IsBlocking;
 	private Action _onConfirm, _onCancel, _onClose;
 
 	public void Show(string title, Sprite icon, string message, Sprite image, string confirmText, string cancelText,
 		bool isError, bool isBlocking, Action onConfirm, Action onCancel, Action onClose)
 	{
 		Title = title;
-		Icon = icon;
 		Message = message;
-		Image = image;
 		ConfirmText = confirmText;
 		CancelText = cancelText;
-		IsError = isError;
-		IsBlocking = isBlocking;
 		_onConfirm = onConfirm;
 		_onCancel = onCancel;
 		_onClose = onClose;
