@@ -79,7 +79,7 @@ public class LanugageSelectDropdown : MonoBehaviour
 	{
 		Singleton<LoadingScreenManager>.Instance.SetLoadingWinActive(true, GetInstanceID(), false, false, false, 1f);
 		Singleton<SettingsManager>.Instance.SetCurrentLanguage(newLanguage);
-		int curMaxDownloading = AssetBundles.AssetBundleManager.NumDownloading;
+		int curMaxDownloading = Int32.MaxValue;
 		bool shownError = false;
 		while ((LocalizationManager.Instance.IsLoading() || AssetBundles.AssetBundleManager.NumDownloading > 0))
 		{
@@ -94,6 +94,9 @@ public class LanugageSelectDropdown : MonoBehaviour
 				shownError = true;
 				LocalizationManager.Instance.StopAllCoroutines();
 				LocalizationManager.Instance.SetLanguage(_lastLoadedLanguage, false);
+				_lastDropdownValue = (int)_lastLoadedLanguage;
+				_ignoreMostRecentValueChange = true;
+				_langaugeDropdown.value = _lastDropdownValue;
 				Singleton<LoadingScreenManager>.Instance.SetLoadingWinActive(false, GetInstanceID(), false, false, false, 1f);
 				yield break;
 			}

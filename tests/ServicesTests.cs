@@ -102,29 +102,36 @@ public class ServicesTests : SceneTest
 		Assert.Equal(BNETAccountLinking.AccountUpgradeResult.Failure, upgrade);
 	}
 
-	[Fact]
-	public void LinkAccountCallsBackAfterTheBackendGotIt()
+	/// <summary>Upgrades a new anonymous player to the full account of the name, with password "pw"; tells whether it worked.</summary>
+	bool? UpgradeAnonymousFull(string name)
 	{
-		bool called = false;
-		new GameObject().AddComponent<BNETLinkAccount>().StartProcess("user", "pw", _account + "linkAccount", "token", () => called = true);
-		RunUntil(() => called);
-		Assert.True(called);
-		Assert.Contains("/account/linkAccount", Backend.Received);
+		bool? upgraded = null;
+		var data = new BNETUpgradeAnonymousFull.RequestData { username = name, email_address = "f@mail", password = "pw", password_confirmation = "pw" };
+		new GameObject().AddComponent<BNETUpgradeAnonymousFull>().StartProcess(data, _account + "upgradeAnonymousFull", SignInAnonymously().data.token, ok => upgraded = ok);
+		RunUntil(() => upgraded != null);
+		return upgraded;
 	}
 
 	[Fact]
-	public void UpgradeAnonymousFullCreatesTheAccount()
+	public void LinkAccountSignsInWithTheFullAccountsPassword()
 	{
-		string token = SignInAnonymously().data.token;
+		string name = "link" + _players;
+		UpgradeAnonymousFull(name);
+		bool? linked = null;
+		new GameObject().AddComponent<BNETLinkAccount>().StartProcess(name, "pw", _account + "linkAccount", SignInAnonymously().data.token, ok => linked = ok);
+		RunUntil(() => linked != null);
+		Assert.True(linked);
+	}
+
+	[Fact]
+	public void UpgradeAnonymousFullCreatesTheAccountOnce()
+	{
 		string name = "full" + _players;
-		bool called = false;
-		var data = new BNETUpgradeAnonymousFull.RequestData { username = name, email_address = "f@mail", password = "pw", password_confirmation = "pw" };
-		new GameObject().AddComponent<BNETUpgradeAnonymousFull>().StartProcess(data, _account + "upgradeAnonymousFull", token, () => called = true);
-		RunUntil(() => called);
-		Assert.True(called);
+		Assert.True(UpgradeAnonymousFull(name));
 		AuthBase.AuthResult login = null;
 		Subroutine_BNETUsernameAndPasswordAuth.DoAuth(new UsernameAndPassword { username = name, password = "pw" }, null, null, _account, r => login = r);
 		Assert.Equal(ResultCode.Ok, login.resultCode);
+		Assert.False(UpgradeAnonymousFull(name));
 	}
 
 	[Fact]

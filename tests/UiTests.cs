@@ -116,6 +116,7 @@ public class AndroidTests : SceneTest
 			RunUntil(() => !Singleton<LoadingScreenManager>.Instance.LoadingWin.IsActive);
 			Assert.StartsWith("Please check your internet connection", Popup.Message);
 			Assert.Equal(LocalizedLanguage.English, LocalizationManager.Instance.CurrentLanguage);
+			Assert.Equal(0, Dropdown.value);
 		}
 		finally
 		{

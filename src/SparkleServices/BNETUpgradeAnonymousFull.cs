@@ -24,12 +24,12 @@ namespace SparkleServices
             public string username;
         }
 
-        public void StartProcess(RequestData data, string endPoint, string authToken, Action callback)
+        public void StartProcess(RequestData data, string endPoint, string authToken, Action<bool> callback)
         {
             StartCoroutine(CreateAccount(data, endPoint, authToken, callback));
         }
 
-        private IEnumerator CreateAccount(RequestData data, string endPoint, string authToken, Action callback)
+        private IEnumerator CreateAccount(RequestData data, string endPoint, string authToken, Action<bool> callback)
         {
             var req = new HTTPRequest(new Uri(endPoint), HTTPMethods.Post);
             req.AddHeader("Authorization", string.Format("Bearer {0}", authToken));
@@ -42,17 +42,17 @@ namespace SparkleServices
             if (req.Response == null)
             {
                 Debug.Log(req.Exception);
-                callback();
+                callback(false);
                 yield break;
             }
             if (!req.Response.IsSuccess)
             {
                 Debug.Log(req.Response.StatusCode);
-                callback();
+                callback(false);
                 yield break;
             }
 
-            callback();
+            callback(true);
             Destroy(this);
         }
     }

@@ -90,6 +90,7 @@ public class Server
 	{
 		string Field(string name) => (string)request[name];
 		bool Missing(params string[] names) => names.Any(n => string.IsNullOrEmpty(Field(n)));
+		Account Full() => _accounts.Find(a => a.Username != null && a.Username == Field("username") && a.Password == Field("password"));
 		Account account;
 		switch (method)
 		{
@@ -104,7 +105,7 @@ public class Server
 				if (account == null && !(bool)request["createAccount"]) return Result("Unauthorized");
 				return Login(account ?? Add(new Account { GameCenterPlayer = Field("playerId"), Nickname = Field("playerId") }));
 			case "bnetUsernameAndPasswordLogin":
-				account = _accounts.Find(a => a.Username != null && a.Username == Field("username") && a.Password == Field("password"));
+				account = Full();
 				return account == null ? Result("Unauthorized") : Login(account);
 		}
 		if (caller == null) return Result("Unauthorized");
@@ -118,6 +119,11 @@ public class Server
 				return Upgrade(caller, Field("username"), Field("emailAddress"), Field("password"), Field("passwordConfirmation"), request["legalDocumentIds"]);
 			case "upgradeAnonymousFull":
 				return Upgrade(caller, Field("username"), Field("email_address"), Field("password"), Field("password_confirmation"), null);
+			case "linkAccount": // the full account of the username and password takes the caller's Game Center player over
+				account = Full();
+				if (account == null) return Result("Unauthorized");
+				(account.GameCenterPlayer, caller.GameCenterPlayer) = (caller.GameCenterPlayer, null);
+				return Result("Ok");
 			case "legalDocuments":
 				return Result("Ok", ("documentIds", JsonSerializer.SerializeToNode(LegalDocuments.Except(caller.AcceptedDocuments))));
 			case "acceptLegalDocuments":
