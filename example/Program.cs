@@ -22,7 +22,7 @@ public static class Program
 		scene.AddComponent<WinManager>();
 		scene.AddComponent<LoadingScreenManager>();
 		var dropdown = scene.AddComponent<TMP_Dropdown>();
-		scene.AddComponent<LanugageSelectDropdown>(("_langaugeDropdown", dropdown));
+		scene.AddComponent<LanguageSelectDropdown>(("_langaugeDropdown", dropdown));
 		return (scene, dropdown, scene.AddComponent<UiInputController>());
 	}
 

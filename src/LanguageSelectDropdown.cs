@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using SPTESL;
 using Pixelplacement;
 
-public class LanugageSelectDropdown : MonoBehaviour
+public class LanguageSelectDropdown : MonoBehaviour
 {
 	[SerializeField] 
 	private TMP_Dropdown _langaugeDropdown;
