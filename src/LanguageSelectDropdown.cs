@@ -18,12 +18,12 @@ public class LanguageSelectDropdown : MonoBehaviour
 	
 	[NamedArray(typeof (LocalizedLanguage))]
 	[SerializeField] 
-	private Sprite[] _languageIcons = new Sprite[Enum.GetNames(typeof(PlayerFacingLocalizedLangauge)).Length];
+	private Sprite[] _languageIcons = new Sprite[Enum.GetNames(typeof(PlayerFacingLocalizedLanguage)).Length];
 	
 	private void Awake()
 	{
 		_langaugeDropdown.ClearOptions();
-		int languageCount = Enum.GetNames(typeof (PlayerFacingLocalizedLangauge)).Length;
+		int languageCount = Enum.GetNames(typeof (PlayerFacingLocalizedLanguage)).Length;
 		for (int i = 0; i < languageCount; i++)
 		{
 			if (_languageIcons[i] != null)

@@ -7,7 +7,7 @@ public enum LocalizedLanguage
 }
 
 /// <summary>The languages a player can choose.</summary>
-public enum PlayerFacingLocalizedLangauge
+public enum PlayerFacingLocalizedLanguage
 {
 	English,
 	French,
