@@ -129,7 +129,7 @@ public class ServicesTests : SceneTest
 		string name = "full" + _players;
 		Assert.True(UpgradeAnonymousFull(name));
 		AuthBase.AuthResult login = null;
-		Subroutine_BNETUsernameAndPasswordAuth.DoAuth(new UsernameAndPassword { username = name, password = "pw" }, null, null, _account, r => login = r);
+		BNETUsernameAndPasswordAuth.DoAuth(new UsernameAndPassword { username = name, password = "pw" }, null, null, _account, r => login = r);
 		Assert.Equal(ResultCode.Ok, login.resultCode);
 		Assert.False(UpgradeAnonymousFull(name));
 	}

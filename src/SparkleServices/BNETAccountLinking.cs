@@ -88,7 +88,7 @@ namespace SparkleServices
                                     password = password
                                 };
 
-                                Subroutine_BNETUsernameAndPasswordAuth.DoAuth(
+                                BNETUsernameAndPasswordAuth.DoAuth(
                                     usernameAndPassword,
                                     ServicesManager.Instance.AuthDevSettings,
                                     ServicesManager.Instance.ServicesSettings,

@@ -9,7 +9,7 @@ namespace SparkleServices
 		public string password;
 	}
 
-	public static class Subroutine_BNETUsernameAndPasswordAuth
+	public static class BNETUsernameAndPasswordAuth
 	{
 		public static void DoAuth(
 			UsernameAndPassword usernameAndPassword,
