@@ -11,7 +11,7 @@ namespace SparkleServices
             NoError = 0,
 
             AuthenticationError_Unknown = 1,
-            AuthenticationErorr_DeclinedByUser = 2,
+            AuthenticationError_DeclinedByUser = 2,
 
             PluginError_BadCallToIdentityVerification = 3,
             IdentityVerificationError_Unknown = 4,
@@ -105,7 +105,7 @@ namespace SparkleServices
                     }
                 case 2:
                     {
-                        code = ErrorCode.AuthenticationErorr_DeclinedByUser;
+                        code = ErrorCode.AuthenticationError_DeclinedByUser;
                         break;
                     }
                 default:

@@ -21,7 +21,7 @@ namespace SparkleServices
                         result = ResultCode.ClientiOSGameCenterAuthFailure;
                         break;
                     }
-                case GameCenterAuthUtilities.ErrorCode.AuthenticationErorr_DeclinedByUser:
+                case GameCenterAuthUtilities.ErrorCode.AuthenticationError_DeclinedByUser:
                     {
                         result = ResultCode.ClientiOSGameCenterLoginCancelled;
                         break;

@@ -48,13 +48,13 @@ namespace SparkleServices
         {
             ServicesManager._progressHandler(ProgressCode.AuthSteam);
 
-            Facepunch.Steamworks.Auth.Ticket autTicket = Client.Instance.Auth.GetAuthSessionTicket();
+            Facepunch.Steamworks.Auth.Ticket sessionTicket = Client.Instance.Auth.GetAuthSessionTicket();
 
             string authTicket = string.Empty;
             
-            for (int i = 0; i < autTicket.Data.Length; i++)
+            for (int i = 0; i < sessionTicket.Data.Length; i++)
             {
-                authTicket += string.Format("{0:X2}", autTicket.Data[i]);
+                authTicket += string.Format("{0:X2}", sessionTicket.Data[i]);
             }
 
             AuthSteamRequest steamRequest = new AuthSteamRequest()
