@@ -61,8 +61,7 @@ public class LanguageSelectDropdown : MonoBehaviour
 			Singleton<WinManager>.Instance.Popup.Show(title, null, message, null, confirm, cancel, false, false, delegate
 			{
 				_lastDropdownValue = value;
-				LocalizedLanguage newLang = (LocalizedLanguage)value;
-				StartCoroutine(UpdateLanguage(newLang));
+				StartCoroutine(UpdateLanguage((LocalizedLanguage)value));
 			}, delegate
 			{
 				_ignoreMostRecentValueChange = true;
@@ -70,8 +69,7 @@ public class LanguageSelectDropdown : MonoBehaviour
 			}, null);
 		else
 		{
-			LocalizedLanguage newLang = (LocalizedLanguage)value;
-			StartCoroutine(UpdateLanguage(newLang));
+			StartCoroutine(UpdateLanguage((LocalizedLanguage)value));
 		}
 	}
 

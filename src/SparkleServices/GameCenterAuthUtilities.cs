@@ -122,8 +122,7 @@ namespace SparkleServices
         {
             int authErrorCode = _GetAuthErrorCode();
             int identityErrorCode = _GetIdentityErrorCode();
-            string result = authErrorCode + ", " + identityErrorCode;
-            return result;
+            return authErrorCode + ", " + identityErrorCode;
         }
 
         static public GameCenterAuthData GetAuthData()
